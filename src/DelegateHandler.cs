@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DelegateHandler : MonoBehaviour {
+	
+	/// <summary>
+	/// Static, so one handler list is shared by every instance.
+	/// </summary>
+	public static OnButtonClickDelegate buttonClickDelegate;
+
+	public delegate void OnButtonClickDelegate();
+
+	public void OnButtonClick()
+	{
+		// Throws NullReferenceException if no handler has subscribed yet.
+		buttonClickDelegate();
+	}
+	
+}
