@@ -326,10 +326,8 @@ public class GameUp : MonoBehaviour
     int counter = 1;
     public void collectReward()
     {
-        GameC.UpdateCash(PlayerPrefs.GetInt("CashReward"));
-        GameC.UpdateGold(PlayerPrefs.GetInt("GoldReward"));
-        // Only the score is multiplied here. Cash and gold are credited at their base stored
-        // amounts, though doubleReward shows them multiplied.
+        GameC.UpdateCash(PlayerPrefs.GetInt("CashReward") * counter);
+        GameC.UpdateGold(PlayerPrefs.GetInt("GoldReward") * counter);
         GameC.UpdateScore(PlayerPrefs.GetInt("PlayerGameScore") * counter);
         GamePlayController.isOver = false;
         // reset() deletes the reward prefs, so all the reads above must come before it.

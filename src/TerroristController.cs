@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TerroristController : MonoBehaviour
+{
+    public bool alerted;
+
+    public void getAlert()
+    {
+        alerted = true;
+    }
+}
