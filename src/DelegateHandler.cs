@@ -11,8 +11,10 @@ public class DelegateHandler : MonoBehaviour {
 
 	public void OnButtonClick()
 	{
-		// Throws NullReferenceException if no handler has subscribed yet.
-		buttonClickDelegate();
+		if (buttonClickDelegate != null)
+		{
+			buttonClickDelegate();
+		}
 	}
 	
 }

@@ -299,17 +299,17 @@ public class GameUp : MonoBehaviour
                 xpBar.fillAmount = (xpBoost * 1f) / GameC.nextTargetXp;
                 XPReward.text = "LvL " + GameC.currentLvl;
                 XPNeededTxt.text = xpBoost + "/" + GameC.nextTargetXp;
-                // Reaching the level target stops the fill and plays the particles. If it is
-                // reached first, the collect button is never re-enabled here.
+                // Reaching the level target stops the fill, plays the particles and shows the
+                // collect button.
                 if (xpBoost >= GameC.nextTargetXp)
                 {
                     xpBar.fillAmount = 1f;
                     isBoost = false;
                     LvLParticles.Play(true);
                     XPReward.text = "LvL " + GameC.currentLvl;
+                    CollectButtton.SetActive(true);
                 }
-                // Clamps to the earned XP and shows the collect button. Collect stays hidden until
-                // the bar has caught up.
+                // Clamps to the earned XP and shows the collect button.
                 if (xpBoost >= targetXp)
                 {
                     xpBoost = targetXp;
