@@ -423,7 +423,7 @@ public class GameUp : MonoBehaviour
         // count starts again at zero.
         if (PlayerPrefs.GetString("Review") == "NotDone" && PlayerPrefs.GetInt("ReviewCount") > 2)
         {
-            GameObject obj = Instantiate(GameC.popup);
+            Instantiate(GameC.popup);
             PlayerPrefs.SetInt("ReviewCount", 0);
         }
         // Destroying this object also runs OnDisable, which unsubscribes the ad callback.
