@@ -106,9 +106,7 @@ public class GameUp : MonoBehaviour
             {
                 audioSource2.PlayOneShot(TypeWriteSound);
             }
-            // Counts up at 700 units per second, so a score of 1400 takes about two seconds. The
-            // loop exits only when the truncated value equals the target, so a negative target
-            // never gets there and never ends.
+            // Counts up at 700 units per second, so a score of 1400 takes about two seconds.
             tempVal = Mathf.MoveTowards(tempVal, score, 700 * Time.deltaTime);
             totalScore = (int)tempVal;
             ScoreTxt.text = "" + totalScore;
