@@ -167,9 +167,9 @@ public class uh_LevelManager : MonoBehaviour
         TerroristController[] EnemyArray = FindObjectsOfType(typeof(TerroristController)) as TerroristController[];
         if (EnemyArray != null)
         {
-            foreach (TerroristController enep in EnemyArray)
+            foreach (TerroristController enemyScript in EnemyArray)
             {
-                offScreenIndicatorDemo.AddTargetEnemy(enep.gameObject);
+                offScreenIndicatorDemo.AddTargetEnemy(enemyScript.gameObject);
             }
         }
     }
@@ -183,10 +183,10 @@ public class uh_LevelManager : MonoBehaviour
     }
     public void AlertEnemeies()
     {
-        TerroristController[] EnemyScript = FindObjectsOfType(typeof(TerroristController)) as TerroristController[];
-        foreach (TerroristController enemyScripts in EnemyScript)
+        TerroristController[] EnemyArray = FindObjectsOfType(typeof(TerroristController)) as TerroristController[];
+        foreach (TerroristController enemyScript in EnemyArray)
         {
-            enemyScripts.getAlert();
+            enemyScript.getAlert();
         }
     }
 
@@ -262,9 +262,9 @@ public class uh_LevelManager : MonoBehaviour
         TerroristController[] EnemyArray = FindObjectsOfType(typeof(TerroristController)) as TerroristController[];
         if (EnemyArray != null)
         {
-            foreach (TerroristController enep in EnemyArray)
+            foreach (TerroristController enemyScript in EnemyArray)
             {
-                offScreenIndicatorDemo.AddTargetEnemy(enep.gameObject);
+                offScreenIndicatorDemo.AddTargetEnemy(enemyScript.gameObject);
             }
         }
     }
